@@ -3,7 +3,6 @@ using iPrint.Common.Logging;
 using iPrint.Common.Net;
 using iPrint.Common.Print;
 using iPrint.Common.Utils;
-using iPrintControls;
 using System;
 using System.Collections.Generic;
 

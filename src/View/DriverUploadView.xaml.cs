@@ -1,4 +1,3 @@
-using iPrintManage.Constant;
 using iPrintManage.ViewModel;
 using System.Windows;
 using System.Windows.Controls;

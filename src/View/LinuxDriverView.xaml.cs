@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using iPrintManage.Constant;
 using iPrintManage.ViewModel;
 
 namespace iPrintManage.View

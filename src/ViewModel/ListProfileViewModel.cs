@@ -334,14 +334,14 @@ namespace iPrintManage.ViewModel
         private void DoCreateProfile()
         {
             CreateProfileViewModel createProfileViewModel = new CreateProfileViewModel(_driverProfileWrapper);
-            var results = DialogService.OpenDialog<DialogService.DialogResult<Object>>(createProfileViewModel); 
+            var results = DialogService.OpenDialog<iPrint.Common.MVVM.DialogService.DialogResult<Object>>(createProfileViewModel); 
 
-            if (results.ExitCode == DialogService.ExitCodes.Success)
+            if (results.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.Success)
             {
                 RefreshData();
                 ShowStatusPopup(true, Resources.STR_STATUS_MSG_PROFILE_CREATE_SUCCESS);
             }
-            else if (results.ExitCode == DialogService.ExitCodes.Failure)
+            else if (results.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.Failed)
             {
                 string msg = Resources.STR_STATUS_MSG_PROFILE_CREATE_FAILED;
                 iReturnStatus retStatus = (iReturnStatus)results.ResultObject;
@@ -363,9 +363,9 @@ namespace iPrintManage.ViewModel
             List<PSMInfo>? psmList = new List<PSMInfo>();
 
             CopyProfileViewModel copyProfileViewModel = new CopyProfileViewModel(_driverProfileWrapper);
-            var dialogResult = DialogService.OpenDialog<DialogService.DialogResult<List<PSMInfo>>>(copyProfileViewModel);
+            var dialogResult = DialogService.OpenDialog<iPrint.Common.MVVM.DialogService.DialogResult<List<PSMInfo>>>(copyProfileViewModel);
 
-            if (dialogResult.ExitCode == DialogService.ExitCodes.Success && dialogResult.ResultObject != null)
+            if (dialogResult.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.Success && dialogResult.ResultObject != null)
             {
                 psmList = dialogResult.ResultObject;
             }
@@ -411,9 +411,9 @@ namespace iPrintManage.ViewModel
                     if (profile.PrinterModel != null)
                     {
                         ModifyProfileBiDiViewModel modifyProfileBiDiViewModel = new ModifyProfileBiDiViewModel(_driverProfileWrapper, profile);
-                        var results = DialogService.OpenDialog<DialogService.DialogResult<IPPPrinter>>(modifyProfileBiDiViewModel);
+                        var results = DialogService.OpenDialog<iPrint.Common.MVVM.DialogService.DialogResult<IPPPrinter>>(modifyProfileBiDiViewModel);
 
-                        if (results.ExitCode == DialogService.ExitCodes.Success && results.ResultObject != null)
+                        if (results.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.Success && results.ResultObject != null)
                         {
                             IPPPrinter? updatedBiDiPrinter = results.ResultObject;
                             updatedBiDiPrinter.RefreshBasicStatus();
@@ -421,7 +421,7 @@ namespace iPrintManage.ViewModel
                             // command passed to ModifyDriverProfile.
                             gatewayCommand = updatedBiDiPrinter.PrinterModel;
                         }
-                        else if (results.ExitCode == DialogService.ExitCodes.UserCancelled)
+                        else if (results.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.UserCancelled)
                         { // user could have selected non-managed printer and chosen No in Q&A, in this case do not continue profile modification.
                             cancelled = true;
                         }
@@ -456,7 +456,7 @@ namespace iPrintManage.ViewModel
         {
             bool bReturn = false;
             var result = PromptConfirmDialog(Resources.STR_DELETE, Resources.STR_MESSAGE_DELETE_PROFILE, Resources.STR_CONFIRM_ACTION_MESSAGE, DialogButtonSet.Confirm_Cancel, DialogType.Error);
-            if (result == DialogService.DialogAction.Confirm)
+            if (result == iPrint.Common.MVVM.DialogService.DialogAction.Confirm)
             {
 
                 ProgressDlgRunner.DoWorkWithModal((progress) =>

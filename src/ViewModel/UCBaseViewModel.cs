@@ -6,6 +6,7 @@ using iPrintManage.Model;
 using iPrintManage.View;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 
 namespace iPrintManage.ViewModel
 {
