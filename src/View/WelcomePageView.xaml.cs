@@ -63,5 +63,13 @@ namespace iPrintManage.View
                 textBox.SelectAll();
             }
         }
+
+        /// <summary>
+        /// A PasswordBox cannot be bound, so each change is handed to the view model.
+        /// </summary>
+        private void tbxPassword_PasswordChanged(object sender, RoutedEventArgs e)
+        {
+            ((iPrintManage.ViewModel.WelcomePageViewModel)DataContext).Password = tbxPassword.Password;
+        }
     }
 }

@@ -417,9 +417,8 @@ namespace iPrintManage.ViewModel
                         {
                             IPPPrinter? updatedBiDiPrinter = results.ResultObject;
                             updatedBiDiPrinter.RefreshBasicStatus();
-                            // The printer model from the refreshed printer becomes the gateway
-                            // command passed to ModifyDriverProfile.
-                            gatewayCommand = updatedBiDiPrinter.PrinterModel;
+                            // The refreshed printer's gateway command is passed to ModifyDriverProfile.
+                            gatewayCommand = updatedBiDiPrinter.GatewayLoadCommand;
                         }
                         else if (results.ExitCode == iPrint.Common.MVVM.DialogService.ExitCodes.UserCancelled)
                         { // user could have selected non-managed printer and chosen No in Q&A, in this case do not continue profile modification.

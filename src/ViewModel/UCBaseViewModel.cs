@@ -72,11 +72,14 @@ namespace iPrintManage.ViewModel
             popup.PlacementTarget = mainWindow;
             popup.Placement = System.Windows.Controls.Primitives.PlacementMode.RelativePoint;
             // Right-aligns with a 20-unit margin: for example a 1000-wide window and 300-wide
-            // popup give an offset of 680. If the popup has no explicit Width this is NaN.
+            // popup give an offset of 680.
+            popup.Width = 300;
             popup.HorizontalOffset = mainWindow.Width - popup.Width - 20;
             popup.VerticalOffset = 100;
             popup.DataContext = new PopupStatus(isSuccess, message);
-            popup.IsOpen = true;
+            // Shown through the PopupStatus DataTemplate of App.xaml; closes when the status does.
+            popup.Child = new ContentControl { Content = popup.DataContext };
+            popup.SetBinding(Popup.IsOpenProperty, new System.Windows.Data.Binding("IsOpen"));
         }
     }
 }

@@ -36,6 +36,8 @@ namespace iPrintManage.ViewModel
         {
             _serverDetailsVM.DoLogoutServer = Logout;
             _serverDetailsVM.DoRefreshServer = RefreshServer;
+            // Fill every section once for the print manager that is current at login.
+            RefreshServer();
         }
 
         /// <summary>
