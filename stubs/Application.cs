@@ -40,11 +40,6 @@ namespace iPrint.Common.Application
         {
             return _types[id];
         }
-
-        public override string ToString()
-        {
-            return OS_FullName;
-        }
     }
 }
 

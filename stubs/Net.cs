@@ -61,16 +61,14 @@ namespace iPrint.Common.Net
 
     public class UserProfile
     {
-        public string Server { get; }
         public string UserName { get; }
         public string Password { get; }
 
         /// <summary>
-        /// The last argument (a client certificate in the real library) is not used here.
+        /// The server and the last argument are not kept here.
         /// </summary>
         public UserProfile(string server, string userName, string password, object certificate)
         {
-            Server = server;
             UserName = userName;
             Password = password;
         }

@@ -15,7 +15,6 @@ namespace iPrint.Common.Print
     {
         ACTIVE,
         Running = ACTIVE,
-        Migrating,
         Stopped
     }
 
@@ -43,11 +42,6 @@ namespace iPrint.Common.Print
         public bool IsLocalRunningPSM { get; internal set; }
         public bool IsLocalPSM => IsLocalRunningPSM;
         internal PrintManager PrintManager { get; set; }
-
-        public override string ToString()
-        {
-            return PsmName;
-        }
     }
 
     public class ServiceConfig
@@ -82,11 +76,6 @@ namespace iPrint.Common.Print
         {
             PrinterModel = _device.Model;
             GatewayLoadCommand = _device.GatewayCommand;
-        }
-
-        public override string ToString()
-        {
-            return PrinterName;
         }
     }
 
@@ -261,7 +250,6 @@ namespace iPrint.Common.Print
 
         public string HiddenPA_URI { get; internal set; }
         public DriverProfileService DriverProfileService { get; }
-        internal string HiddenPrinterGatewayCommand { get; private set; }
 
         internal PrintManager()
         {
@@ -282,7 +270,6 @@ namespace iPrint.Common.Print
                     return Task.FromResult(iReturnStatus.ErrorStatus(iStatus.CLIENT_ERR_NOT_FOUND));
                 }
                 _hiddenPrinterDriver = driver;
-                HiddenPrinterGatewayCommand = gatewayCommand;
             }
             return Task.FromResult(iReturnStatus.SuccessStatus());
         }

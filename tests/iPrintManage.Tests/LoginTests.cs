@@ -1,3 +1,4 @@
+using iPrint.Common.MVVM;
 using iPrint.Common.Net;
 using iPrintManage.Common;
 using iPrintManage.Localization;
@@ -68,6 +69,17 @@ namespace iPrintManage.Tests
             Assert.False(Controller.IsLoggedIn);
             Assert.Null(Controller.PrintServer);
             Assert.True(Controller.LastStatus.IsSuccess);
+        }
+
+        [Fact]
+        public void LoginFieldsAreValidated()
+        {
+            Assert.True(Validators.IsValidHostOrIPAddress("print-server.example.test"));
+            Assert.True(Validators.IsValidHostOrIPAddress("::1"));
+            Assert.False(Validators.IsValidHostOrIPAddress("print server"));
+            Assert.True(Validators.IsValidUserName("admin"));
+            Assert.False(Validators.IsValidUserName("ad min"));
+            Assert.False(Validators.IsValidUserName("admin*"));
         }
     }
 }

@@ -1,13 +1,12 @@
 using System;
 using System.Threading.Tasks;
-using System.Windows;
 
 namespace iPrint.Common.MVVM
 {
     /// <summary>
-    /// A modal window that stays open while a piece of work runs on a worker thread.
+    /// A modal, borderless window that stays open while a piece of work runs on a worker thread.
     /// </summary>
-    public class ProgressStatusWindow : Window
+    public class ProgressStatusWindow : DialogService.DialogWindow
     {
         private ProgressStatusViewModel _viewModel;
 
@@ -19,15 +18,6 @@ namespace iPrint.Common.MVVM
                 _viewModel = value;
                 DataContext = value;
             }
-        }
-
-        public ProgressStatusWindow()
-        {
-            WindowStyle = WindowStyle.None;
-            ResizeMode = ResizeMode.NoResize;
-            SizeToContent = SizeToContent.WidthAndHeight;
-            WindowStartupLocation = WindowStartupLocation.CenterOwner;
-            ShowInTaskbar = false;
         }
 
         /// <summary>
