@@ -197,6 +197,8 @@ namespace iPrintManage.ViewModel
 
             if (LastStatus.IsSuccess)
                 DialogResult.ExitCode = ExitCodes.Success;
+            else if (LastStatus.Status == iStatus.CANCELLED)
+                DialogResult.ExitCode = ExitCodes.UserCancelled;
             else
                 DialogResult.ExitCode = ExitCodes.Failed;
             CloseDialogWithResult(window, DialogResult);
@@ -233,12 +235,13 @@ namespace iPrintManage.ViewModel
                 }
 
                 // A mismatch only prompts when copying an existing profile that records a model;
-                // choosing Cancel returns the current LastStatus unchanged.
+                // choosing Cancel returns a CANCELLED status.
                 if (UsingExistingProfile && !string.IsNullOrEmpty(printerModel) && !realPrinterModel.Equals(printerModel)
                     && PromptConfirmDialog(Resources.STR_ALERT,
                         Resources.STR_MESSAGE_PROFILE_PRINTERMODEL_MISMATCH, Resources.STR_CONFIRM_ACTION_MESSAGE,
                         DialogButtonSet.Continue_Cancel, DialogType.Alert) == DialogAction.Cancel)
                 {
+                    LastStatus.SetStatus(iStatus.CANCELLED, 0);
                     return LastStatus;
                 }
 
