@@ -6,31 +6,11 @@ namespace iPrint.Common.MVVM
     /// <summary>
     /// A command that runs an action; with no canExecute it is always enabled.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : RelayCommand<object>
     {
-        private readonly Action _execute;
-        private readonly Func<bool> _canExecute;
-
         public RelayCommand(Action execute, Func<bool> canExecute = null)
+            : base(_ => execute(), canExecute == null ? (Predicate<object>)null : _ => canExecute())
         {
-            _execute = execute;
-            _canExecute = canExecute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute();
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute();
         }
     }
 
