@@ -87,6 +87,7 @@ namespace iPrintManage.Common
             }
             else
             {
+                this._isLoggedIn = false;
                 return false;
             }
         }

@@ -12,7 +12,7 @@ namespace iPrintManage.Common
             T enumVal;
             try
             {
-                enumVal = (T)Enum.Parse(value.GetType(), value.ToString());
+                enumVal = (T)Enum.Parse(typeof(T), value.ToString());
             }
             catch
             {

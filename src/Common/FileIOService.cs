@@ -41,7 +41,7 @@ namespace iPrintManage.Common
             dlgWindow.WindowStartupLocation = WindowStartupLocation.CenterOwner;
             dlgWindow.Content = openFileDialog;
             // The file dialog opens only after the host has loaded, so the host can serve as its
-            // owner.
+            // owner; the host closes once the file dialog has, which ends its ShowDialog.
             dlgWindow.Loaded += (s, e) =>
             {
                 var result = openFileDialog.ShowDialog(dlgWindow);
@@ -49,9 +49,9 @@ namespace iPrintManage.Common
                 {
                     selectedFilePath = openFileDialog.FileName;
                 }
+                dlgWindow.Close();
             };
             dlgWindow.ShowDialog();
-            dlgWindow.Close();
             return selectedFilePath;
         }
 

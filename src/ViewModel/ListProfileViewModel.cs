@@ -183,8 +183,8 @@ namespace iPrintManage.ViewModel
             get
             {
                 bool enableDelete = false;
-                // Delete depends only on the selection count and ignores IsEnabledProfileMgmt.
-                if(_selectedProfiles.Count>0)
+                // Like create and modify, delete is disabled in a terminal-server environment.
+                if(_isEnabledProfileMgmt && _selectedProfiles.Count>0)
                 {
                     enableDelete = true;
                 }

@@ -12,8 +12,8 @@ namespace iPrintManage.ViewModel
     public class NavigatorBaseViewModel : iPrint.Common.MVVM.ViewModel.BaseViewModel
     {
         /// <summary>
-        /// Built on first read of Pages and rebuilt by DoLogoutApp, so it always holds only the
-        /// welcome page.
+        /// Built on first read of Pages and rebuilt by DoLogoutApp and CreatePage(0), so it always
+        /// holds only the welcome page.
         /// </summary>
         ReadOnlyCollection<PageViewModel> _pages;
         public ReadOnlyCollection<PageViewModel> Pages 
@@ -49,8 +49,8 @@ namespace iPrintManage.ViewModel
         }
 
         /// <summary>
-        /// Returns -1 when no page is current; a page made by CreatePage is not in Pages, so
-        /// IndexOf also gives -1 for it.
+        /// Returns -1 when no page is current; a page other than the welcome page is not in
+        /// Pages, so IndexOf also gives -1 for it.
         /// </summary>
         private int CurrentPageIndex
         {
@@ -102,6 +102,12 @@ namespace iPrintManage.ViewModel
 
                         // Handles the MoveNextPage event by creating the next page.
                         welcomePage.MoveNextPage = MoveToNextPage;
+
+                        // Handles the DoLogoutPage event.
+                        welcomePage.DoLogoutPage = this.DoLogoutApp;
+
+                        // Held in Pages as index 0, so moving next from it builds page 1.
+                        _pages = new ReadOnlyCollection<PageViewModel>(new List<PageViewModel> { welcomePage });
                         childPage = welcomePage;
                         break;
                     }

@@ -116,13 +116,15 @@ namespace iPrintManage.ViewModel
         protected override async Task DoRefreshData()
         {
             List<PrinterDriverInfo> drivers_x86 = new List<PrinterDriverInfo>();
-            // LastStatus is overwritten by the x64 call below, so only the second result is kept.
-            LastStatus = await DriverStore.GetPrinterDrivers(OSTypeId.OS_Windows_x86, drivers_x86);
+            // A failed x86 fetch is kept as LastStatus even when the x64 call below succeeds.
+            var status_x86 = await DriverStore.GetPrinterDrivers(OSTypeId.OS_Windows_x86, drivers_x86);
             _winDrivers_x86 = new ObservableCollection<PrinterDriverInfo>(drivers_x86);
 
             List<PrinterDriverInfo> drivers_x64 = new List<PrinterDriverInfo>();
             LastStatus = await DriverStore.GetPrinterDrivers(OSTypeId.OS_Windows_x64, drivers_x64);
             _winDrivers_x64 = new ObservableCollection<PrinterDriverInfo>(drivers_x64);
+            if (!status_x86.IsSuccess)
+                LastStatus = status_x86;
 
             // The base refresh runs after both lists are replaced, so it sees the new data.
             await base.DoRefreshData();

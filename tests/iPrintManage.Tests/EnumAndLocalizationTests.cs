@@ -20,8 +20,8 @@ namespace iPrintManage.Tests
 
         private enum OtherTab
         {
-            Windows,
-            Mac
+            Mac,
+            Windows
         }
 
         [Fact]
@@ -38,7 +38,7 @@ namespace iPrintManage.Tests
         public void ConvertGivesTheValueOrTheDefault()
         {
             Assert.Equal(Tab.Mac, Tab.Mac.Convert<Tab>());
-            Assert.Equal(1, Tab.Mac.Convert<int>());
+            Assert.Equal(OtherTab.Mac, Tab.Mac.Convert<OtherTab>());
             Assert.Null(Tab.Mac.Convert<string>());
         }
 
