@@ -98,17 +98,10 @@ namespace iPrintManage.ViewModel
             {
                 case 0:
                     {
-                        WelcomePageViewModel welcomePage = new WelcomePageViewModel();
-
-                        // Handles the MoveNextPage event by creating the next page.
-                        welcomePage.MoveNextPage = MoveToNextPage;
-
-                        // Handles the DoLogoutPage event.
-                        welcomePage.DoLogoutPage = this.DoLogoutApp;
-
-                        // Held in Pages as index 0, so moving next from it builds page 1.
-                        _pages = new ReadOnlyCollection<PageViewModel>(new List<PageViewModel> { welcomePage });
-                        childPage = welcomePage;
+                        // A fresh welcome page with its handlers, held in Pages as index 0, so
+                        // moving next from it builds page 1.
+                        CreatePages();
+                        childPage = Pages[0];
                         break;
                     }
                 case 1:
