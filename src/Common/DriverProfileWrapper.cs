@@ -101,7 +101,6 @@ namespace iPrintManage.Common
                 if (LastStatus.Result == iResult.RESULT_SUCCESS && LastStatus.ReturnObject != null)
                 {
                     byte[] settings_data = LastStatus.ReturnObject as byte[];
-                    int iLen = settings_data.Length;
                     //now publish to the destination PSM the hidden-printer & driver-profile
                     String uriDestPSM = destinationPSM.PsmIppURI;
                     // The copy keeps the source profile's name and id; only the target URI is the
@@ -143,14 +142,12 @@ namespace iPrintManage.Common
             LastStatus = AsyncHelpers.RunSync(() => PrintManager.UpdateHiddenPAAttributes(driver, existingProfile, gatewayCommand));
             if (LastStatus.IsSuccess)
             {
-                string cc_session_id = "";
-                string realm = UserProfile.UserName;
-                string username = UserProfile.Password;
+                string realm = "";
+                string userName = UserProfile.UserName;
+                string password = UserProfile.Password;
                 byte[] settings_data = null;
-                if (iPrintClientAccess.GetDriverSettings(HiddenPA_URI, cc_session_id, realm, username, ref settings_data))
+                if (iPrintClientAccess.GetDriverSettings(HiddenPA_URI, realm, userName, password, ref settings_data))
                 {
-                    int iLen = settings_data.Length;
-
                     if (bModify)
                     {
                         LastStatus = AsyncHelpers.RunSync(() => DriverProfileService.ModifyProfile(profile_name, existingProfile, settings_data));
