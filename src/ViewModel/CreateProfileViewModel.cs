@@ -72,16 +72,16 @@ namespace iPrintManage.ViewModel
         private string _newProfileName;
         public string NewProfileName { get { return _newProfileName; } set { _newProfileName = value; } }
 
-        private bool _requriesPrinterCommunication = false;
-        public bool RequiresPrinterCommunciation
+        private bool _requiresPrinterCommunication = false;
+        public bool RequiresPrinterCommunication
         {
             get
             {
-                return _requriesPrinterCommunication;
+                return _requiresPrinterCommunication;
             }
             set
             {
-                _requriesPrinterCommunication = value;
+                _requiresPrinterCommunication = value;
             }
         }
 
@@ -160,11 +160,9 @@ namespace iPrintManage.ViewModel
 
         private ObservableCollection<IPPPrinter> GetPrinters()
         {
-            DriverStore driverStore = _printServer.DriverStore;
-
             List<IPPPrinter> printers = new List<IPPPrinter>();
-            var Communicator = iPrintCommunicator.GetCurrent();
-            LastStatus = AsyncHelpers.RunSync<iReturnStatus>(() => Communicator.IPPGetPrinterList(_printServer.ServerHostname, printers));
+            var communicator = iPrintCommunicator.GetCurrent();
+            LastStatus = AsyncHelpers.RunSync<iReturnStatus>(() => communicator.IPPGetPrinterList(_printServer.ServerHostname, printers));
 
             return new ObservableCollection<IPPPrinter>(printers);
         }
@@ -218,7 +216,7 @@ namespace iPrintManage.ViewModel
             else
                 printerModel = _selectedProfile.PrinterModel;
 
-            if(RequiresPrinterCommunciation && SelectedPrinter != null)
+            if(RequiresPrinterCommunication && SelectedPrinter != null)
             {
                 // Refreshes status first so that PrinterModel reflects the device now rather than
                 // a cached value.

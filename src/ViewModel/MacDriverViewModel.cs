@@ -38,7 +38,7 @@ namespace iPrintManage.ViewModel
         private ObservableCollection<PrinterDriverInfo> _macDrivers = null;
         private ObservableCollection<PrinterDriverInfo> _macDriverPackages = null;
         private CollectionViewSource _driverPackagesCollViewSource = new CollectionViewSource();
-        private PrinterDriverInfo AssociatedDriverPackage;
+        private PrinterDriverInfo _associatedDriverPackage;
         private PrinterDriverInfo _selectedDriverPackage;
         #region Mac Properties
 
@@ -68,23 +68,23 @@ namespace iPrintManage.ViewModel
                             break;
                         }
                     }
-                    AssociatedDriverPackage = associatedPDE;
+                    _associatedDriverPackage = associatedPDE;
                 }
                 else
                 {                    
-                    AssociatedDriverPackage = null;
+                    _associatedDriverPackage = null;
                 }
 
                 // Index 0 is always the "None" placeholder that DoRefreshData adds first, so the
                 // view always has a package selected.
-                if (AssociatedDriverPackage == null)
+                if (_associatedDriverPackage == null)
                 {
                     // Select the default value
-                    AssociatedDriverPackage = _macDriverPackages[0];  // None
+                    _associatedDriverPackage = _macDriverPackages[0];  // None
                 }
 
-                SelectedDriverPackage = AssociatedDriverPackage;
-                // Raised by hand because the name is computed from AssociatedDriverPackage and has
+                SelectedDriverPackage = _associatedDriverPackage;
+                // Raised by hand because the name is computed from _associatedDriverPackage and has
                 // no setter of its own.
                 OnPropertyChanged("AssociatedDriverPackageName");
             }
@@ -117,17 +117,17 @@ namespace iPrintManage.ViewModel
                 string driverNameText;
                 if (SelectedDriver != null)
                 {
-                    if (AssociatedDriverPackage != null)
+                    if (_associatedDriverPackage != null)
                     {
                         // The placeholder shows a localized "no package" text. A null package
                         // shows an empty string.
-                        if (AssociatedDriverPackage is NoneDriverPackage)
+                        if (_associatedDriverPackage is NoneDriverPackage)
                         {
                             driverNameText = Resources.STR_NO_ASSOCIATED_PKG;
                         }
                         else
                         {
-                            driverNameText = AssociatedDriverPackage.DriverName;
+                            driverNameText = _associatedDriverPackage.DriverName;
                         }
                     }
                     else
@@ -254,10 +254,7 @@ namespace iPrintManage.ViewModel
 
         protected override ObservableCollection<PlatformOSType> GetSupportedOSTypes()
         {
-            ObservableCollection<PlatformOSType> supportOSTypes = new
-                ObservableCollection<PlatformOSType>(_macOSTypes);
-
-            return supportOSTypes;
+            return new ObservableCollection<PlatformOSType>(_macOSTypes);
         }
 
         protected override void DoSelectionChanged()
@@ -268,7 +265,7 @@ namespace iPrintManage.ViewModel
             if (SelectedMacDrivers.Count > 1)
             {
                 // Clear associated package 
-                AssociatedDriverPackage = null;
+                _associatedDriverPackage = null;
                 // Index 0 is the "None" placeholder.
                 SelectedDriverPackage = _macDriverPackages[0];  // None
                 OnPropertyChanged("AssociatedDriverPackageName");
@@ -371,9 +368,8 @@ namespace iPrintManage.ViewModel
         {
             bool bReturn = false;
 
-            string fileDlgFilter = FILE_DIALOG_FILTER_MAC_PDE;
             FileIOService fileIOService = new FileIOService();
-            string driverFilePath = fileIOService.SelectFileDialog(fileDlgFilter);
+            string driverFilePath = fileIOService.SelectFileDialog(FILE_DIALOG_FILTER_MAC_PDE);
 
             string driverFileExt = Path.GetExtension(driverFilePath);
             // A path with no extension is rejected, and so is an empty one from a cancelled

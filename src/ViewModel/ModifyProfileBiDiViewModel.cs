@@ -74,7 +74,7 @@ namespace iPrintManage.ViewModel
         #endregion // Properties and Commands
 
         #region  Constructor
-        public ModifyProfileBiDiViewModel(DriverProfileWrapper driverProfileWrapper, UIDriverProfileItem SelectedDriverProfile)
+        public ModifyProfileBiDiViewModel(DriverProfileWrapper driverProfileWrapper, UIDriverProfileItem selectedDriverProfile)
         {
             _driverProfileWrapper = driverProfileWrapper;
             _printServer = _driverProfileWrapper.PrintServer;
@@ -82,8 +82,8 @@ namespace iPrintManage.ViewModel
             // the server replies and yields an empty list if that call fills nothing.
             _printers = GetPrinters();
 
-            _profileName = SelectedDriverProfile.ProfileName;
-            _profilePrinterModel = SelectedDriverProfile.PrinterModel;
+            _profileName = selectedDriverProfile.ProfileName;
+            _profilePrinterModel = selectedDriverProfile.PrinterModel;
         }
         #endregion // Constructor
 
@@ -92,11 +92,9 @@ namespace iPrintManage.ViewModel
 
         private ObservableCollection<IPPPrinter> GetPrinters()
         {
-            DriverStore driverStore = _printServer.DriverStore;
-
             List<IPPPrinter> printers = new List<IPPPrinter>();
-            iPrintCommunicator Communicator = iPrintCommunicator.GetCurrent();
-            LastStatus = AsyncHelpers.RunSync<iReturnStatus>(() => Communicator.IPPGetPrinterList(_printServer.ServerHostname, printers));
+            iPrintCommunicator communicator = iPrintCommunicator.GetCurrent();
+            LastStatus = AsyncHelpers.RunSync<iReturnStatus>(() => communicator.IPPGetPrinterList(_printServer.ServerHostname, printers));
 
             return new ObservableCollection<IPPPrinter>(printers); 
         }

@@ -106,14 +106,14 @@ namespace iPrintManage.ViewModel
                     }
                 case 1:
                     {
-                        iPrintManageMasterPageViewModel fillin = new iPrintManageMasterPageViewModel();
+                        iPrintManageMasterPageViewModel masterPage = new iPrintManageMasterPageViewModel();
 
                         // Handles the MoveNextPage event by creating the next page.
-                        fillin.MoveNextPage = MoveToNextPage;
+                        masterPage.MoveNextPage = MoveToNextPage;
 
                         // Handles the user's Logout action which requires navigating the pages from the last to the first.
-                        fillin.DoLogoutPage = this.DoLogoutApp;
-                        childPage = fillin;
+                        masterPage.DoLogoutPage = this.DoLogoutApp;
+                        childPage = masterPage;
                         break;
                     }
             }
