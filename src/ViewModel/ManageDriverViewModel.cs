@@ -226,7 +226,7 @@ namespace iPrintManage.ViewModel
         {
             // Fire-and-forget: the task is not awaited, so callers return before the lists are
             // rebuilt, and any exception inside it goes unobserved.
-            Task task = Task.Run(() => DoRefreshData());           
+            Task.Run(() => DoRefreshData());           
         }
 
         protected virtual void DoSelectionChanged()
@@ -362,9 +362,8 @@ namespace iPrintManage.ViewModel
         {
             bool bReturn = false;
 
-            string fileDlgFilter = FILE_DIALOG_FILTER_PPD;
             FileIOService fileIOService = new FileIOService();
-            string driverFilePath = fileIOService.SelectFileDialog(fileDlgFilter);
+            string driverFilePath = fileIOService.SelectFileDialog(FILE_DIALOG_FILTER_PPD);
             if (!string.IsNullOrEmpty(driverFilePath))
             {
                 string uploadDriverName = null;

@@ -39,8 +39,7 @@ namespace iPrintManage.ViewModel
                 // below.
                 if (data_in is string)
                 {
-                    string message = data_in as string;
-                    this.ProgressMessage = message;
+                    this.ProgressMessage = data_in as string;
                 }
 
                 // An empty property name tells WPF bindings that every property on this object

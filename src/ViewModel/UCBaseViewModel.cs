@@ -57,8 +57,7 @@ namespace iPrintManage.ViewModel
         {
             ConfirmDialogViewModel confirmDialogViewModel = new ConfirmDialogViewModel(header, description, message, buttonSet, dialogType);
             // Blocks until the dialog closes and returns the button the user chose.
-            DialogAction dialogResult = DialogService.OpenDialog<iPrint.Common.MVVM.DialogService.DialogResult<iPrint.Common.MVVM.DialogService.DialogResult<iPrint.Common.MVVM.DialogService.DialogAction>>>(confirmDialogViewModel).DialogAction;
-            return dialogResult;
+            return DialogService.OpenDialog<iPrint.Common.MVVM.DialogService.DialogResult<iPrint.Common.MVVM.DialogService.DialogResult<iPrint.Common.MVVM.DialogService.DialogAction>>>(confirmDialogViewModel).DialogAction;
         }
 
         /// <summary>
